@@ -489,7 +489,7 @@ namespace DetectDeviceType
 				this.log.AppendText(" CF is Installed: " + this.ddt.CompactFrameworkIsPresent.ToString() + "\n");
 
 				this.cfVersionValue.Text = this.ddt.CompactFrameworkVersion;
-				this.log.AppendText("      CF Version: " + this.ddt.CompactFrameworkVersion.ToString() + "\n");
+				this.log.AppendText("      CF Version: " + this.ddt.CompactFrameworkVersion + "\n");
 
 				this.sdfIsInstalledCheckBox.Checked = this.ddt.SmartDeviceFrameworkIsPresent;
 				this.log.AppendText("SDF is Installed: " + this.ddt.SmartDeviceFrameworkIsPresent.ToString() + "\n");

@@ -124,6 +124,24 @@ namespace DetectDeviceType.Tests
 		}
 
 		[Fact]
+		public void DetectsADeviceWithoutTheFrameworks()
+		{
+			MakeDevice("5.0", "wpaMIPS", 4);
+			ConnectAndDetect();
+
+			Assert.False(Field<CheckBox>("cfIsInstalledCheckBox").Checked);
+			Assert.Equal("", Field<Label>("cfVersionValue").Text);
+			Assert.False(Field<CheckBox>("sdfIsInstalledCheckBox").Checked);
+			Assert.Equal("5 (wce4)", Field<Label>("winCEVersionValue").Text);
+			Assert.Equal("MIPS", Field<Label>("platformTypeValue").Text);
+			Assert.Equal("wpaMIPS", Field<Label>("processorArchValue").Text);
+			Assert.Equal("4", Field<Label>("processorLevelValue").Text);
+			Assert.Equal("MIPSII", Field<Label>("processorTypeValue").Text);
+			Assert.EndsWith("Done\n", this.Log);
+			Assert.True(this.ButtonEnabled);
+		}
+
+		[Fact]
 		public void WaitsAgainWhenTheDeviceGoesAndConnectsWhenItComesBack()
 		{
 			MakeDevice("4.20", "wpaARM", 4);
