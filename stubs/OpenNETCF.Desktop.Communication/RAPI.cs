@@ -46,8 +46,8 @@ namespace OpenNETCF.Desktop.Communication
 	}
 
 	/// <summary>
-	/// Remote API to the device folder: <device>/device.txt holds its name=value settings,
-	/// a device path such as \Windows\x.dll is <device>/Windows/x.dll.
+	/// Remote API to the device folder: its device.txt holds the device's name=value settings,
+	/// a device path such as \Windows\x.dll is Windows/x.dll in it.
 	/// </summary>
 	public class RAPI
 	{

@@ -91,20 +91,25 @@ namespace DetectDeviceType.Tests
 			Field<Button>("detectDevicetypeButton").PerformClick();
 		}
 
+		void AssertFields(bool cf, string cfVersion, bool sdf, string winCE, string platform, string arch, string level, string type)
+		{
+			Assert.Equal(cf, Field<CheckBox>("cfIsInstalledCheckBox").Checked);
+			Assert.Equal(cfVersion, Field<Label>("cfVersionValue").Text);
+			Assert.Equal(sdf, Field<CheckBox>("sdfIsInstalledCheckBox").Checked);
+			Assert.Equal(winCE, Field<Label>("winCEVersionValue").Text);
+			Assert.Equal(platform, Field<Label>("platformTypeValue").Text);
+			Assert.Equal(arch, Field<Label>("processorArchValue").Text);
+			Assert.Equal(level, Field<Label>("processorLevelValue").Text);
+			Assert.Equal(type, Field<Label>("processorTypeValue").Text);
+		}
+
 		[Fact]
 		public void DetectsThePocketPC2003ItConnectsTo()
 		{
 			MakeDevice("4.20", "wpaARM", 4, CompactFramework, CompactFrameworkKey + "1.0.4292.0", SmartDeviceFramework);
 			ConnectAndDetect();
 
-			Assert.True(Field<CheckBox>("cfIsInstalledCheckBox").Checked);
-			Assert.Equal("1.0.4292.0", Field<Label>("cfVersionValue").Text);
-			Assert.True(Field<CheckBox>("sdfIsInstalledCheckBox").Checked);
-			Assert.Equal("4.2 (wce4)", Field<Label>("winCEVersionValue").Text);
-			Assert.Equal("ARM", Field<Label>("platformTypeValue").Text);
-			Assert.Equal("wpaARM", Field<Label>("processorArchValue").Text);
-			Assert.Equal("4", Field<Label>("processorLevelValue").Text);
-			Assert.Equal("ARMV4", Field<Label>("processorTypeValue").Text);
+			AssertFields(true, "1.0.4292.0", true, "4.2 (wce4)", "ARM", "wpaARM", "4", "ARMV4");
 			Assert.EndsWith("   Platform Type: ARM\n  Processor Arch: wpaARM\n Processor Level: 4\n  Processor Type: ARMV4\nDone\n", this.Log);
 			Assert.True(this.ButtonEnabled);
 		}
@@ -115,11 +120,7 @@ namespace DetectDeviceType.Tests
 			MakeDevice("3.0", "wpaSHx", 3, CompactFramework, CompactFrameworkKey + "1.0.3111.0");
 			ConnectAndDetect();
 
-			Assert.Equal("3 (ppc3)", Field<Label>("winCEVersionValue").Text);
-			Assert.Equal("SH3", Field<Label>("platformTypeValue").Text);
-			Assert.Equal("N/A", Field<Label>("processorArchValue").Text);
-			Assert.Equal("N/A", Field<Label>("processorLevelValue").Text);
-			Assert.Equal("N/A", Field<Label>("processorTypeValue").Text);
+			AssertFields(true, "1.0.3111.0", false, "3 (ppc3)", "SH3", "N/A", "N/A", "N/A");
 			Assert.EndsWith("  Processor Type: N/A\nDone\n", this.Log);
 		}
 
@@ -129,14 +130,7 @@ namespace DetectDeviceType.Tests
 			MakeDevice("5.0", "wpaMIPS", 4);
 			ConnectAndDetect();
 
-			Assert.False(Field<CheckBox>("cfIsInstalledCheckBox").Checked);
-			Assert.Equal("", Field<Label>("cfVersionValue").Text);
-			Assert.False(Field<CheckBox>("sdfIsInstalledCheckBox").Checked);
-			Assert.Equal("5 (wce4)", Field<Label>("winCEVersionValue").Text);
-			Assert.Equal("MIPS", Field<Label>("platformTypeValue").Text);
-			Assert.Equal("wpaMIPS", Field<Label>("processorArchValue").Text);
-			Assert.Equal("4", Field<Label>("processorLevelValue").Text);
-			Assert.Equal("MIPSII", Field<Label>("processorTypeValue").Text);
+			AssertFields(false, "", false, "5 (wce4)", "MIPS", "wpaMIPS", "4", "MIPSII");
 			Assert.EndsWith("Done\n", this.Log);
 			Assert.True(this.ButtonEnabled);
 		}
