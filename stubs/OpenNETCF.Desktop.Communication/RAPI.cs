@@ -75,14 +75,12 @@ namespace OpenNETCF.Desktop.Communication
 		{
 			SynchronizationContext context = SynchronizationContext.Current ?? new SynchronizationContext();
 			bool connected = false;
-			if (this.watch != null)
-				this.watch.Dispose();
 			Timer timer = null;
 			timer = new Timer(delegate
 			{
-				lock (this)
+				lock (timer)
 				{
-					if (this.watch != timer || this.DevicePresent == connected)
+					if (this.DevicePresent == connected)
 						return;
 					connected = !connected;
 					RAPIConnectedHandler handler = connected ? this.RAPIConnected : this.RAPIDisconnected;
@@ -92,8 +90,7 @@ namespace OpenNETCF.Desktop.Communication
 						context.Post(delegate { handler(); }, null);
 				}
 			});
-			lock (this)
-				this.watch = timer;
+			this.watch = timer;
 			timer.Change(0, 1000);
 		}
 
