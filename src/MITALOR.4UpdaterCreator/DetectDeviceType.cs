@@ -161,7 +161,7 @@ namespace DetectDeviceType
 			if (fileList.Count > 0)
 			{
 				CERegistryKey cerk = CERegistry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\.NETCompactFramework");
-				foreach (string s in cerk.GetValueNames())
+				foreach (string s in cerk == null ? new string[0] : cerk.GetValueNames())
 				{
 					dotNetCFVersion = s.TrimEnd('\0');
 					foundDotNetCF = true;

@@ -173,7 +173,9 @@ namespace DetectDeviceType.Tests
 				Assert.Equal(c[3], ddt.Processor);
 			}
 
-			// A Compact Framework that left no version under its registry key is the first release.
+			// A Compact Framework that left no version, or no registry key, is the first release.
+			MakeDevice("4.20", "wpaARM", 4, CompactFramework);
+			Assert.Equal("1.0.2268.0", new DetectDeviceType(new RAPI()).CompactFrameworkVersion);
 			MakeDevice("4.20", "wpaARM", 4, CompactFramework, CompactFrameworkKey);
 			Assert.Equal("1.0.2268.0", new DetectDeviceType(new RAPI()).CompactFrameworkVersion);
 		}
