@@ -26,7 +26,7 @@ namespace DetectDeviceType
 		private System.Windows.Forms.Label			cfIsInstalledLabel;
 		private System.Windows.Forms.Label			cfVersionLabel;
 		private System.Windows.Forms.Label			osVersionLabel;
-		private System.Windows.Forms.Label			platFormTypeabel;
+		private System.Windows.Forms.Label			platformTypeLabel;
 		private System.Windows.Forms.Label			processorTypeLabel;
 		private System.Windows.Forms.Panel			deviceTypePanel;
 		private System.Windows.Forms.Label			processorTypeValue;
@@ -115,7 +115,7 @@ namespace DetectDeviceType
 			this.cfIsInstalledLabel = new System.Windows.Forms.Label();
 			this.cfVersionLabel = new System.Windows.Forms.Label();
 			this.osVersionLabel = new System.Windows.Forms.Label();
-			this.platFormTypeabel = new System.Windows.Forms.Label();
+			this.platformTypeLabel = new System.Windows.Forms.Label();
 			this.processorTypeLabel = new System.Windows.Forms.Label();
 			this.deviceTypePanel = new System.Windows.Forms.Panel();
 			this.buttonPanel = new System.Windows.Forms.Panel();
@@ -196,7 +196,7 @@ namespace DetectDeviceType
 			this.deviceTypeGroupBox.Controls.Add(this.cfIsInstalledLabel);
 			this.deviceTypeGroupBox.Controls.Add(this.cfVersionLabel);
 			this.deviceTypeGroupBox.Controls.Add(this.osVersionLabel);
-			this.deviceTypeGroupBox.Controls.Add(this.platFormTypeabel);
+			this.deviceTypeGroupBox.Controls.Add(this.platformTypeLabel);
 			this.deviceTypeGroupBox.Controls.Add(this.processorTypeLabel);
 			this.deviceTypeGroupBox.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.deviceTypeGroupBox.Location = new System.Drawing.Point(5, 5);
@@ -330,14 +330,14 @@ namespace DetectDeviceType
 			this.osVersionLabel.Text = "WinCE Version:";
 			this.osVersionLabel.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
 			// 
-			// platFormTypeabel
+			// platformTypeLabel
 			// 
-			this.platFormTypeabel.Location = new System.Drawing.Point(16, 120);
-			this.platFormTypeabel.Name = "platFormTypeabel";
-			this.platFormTypeabel.Size = new System.Drawing.Size(122, 23);
-			this.platFormTypeabel.TabIndex = 5;
-			this.platFormTypeabel.Text = "Platform Type:";
-			this.platFormTypeabel.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+			this.platformTypeLabel.Location = new System.Drawing.Point(16, 120);
+			this.platformTypeLabel.Name = "platformTypeLabel";
+			this.platformTypeLabel.Size = new System.Drawing.Size(122, 23);
+			this.platformTypeLabel.TabIndex = 5;
+			this.platformTypeLabel.Text = "Platform Type:";
+			this.platformTypeLabel.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
 			// 
 			// processorTypeLabel
 			// 
