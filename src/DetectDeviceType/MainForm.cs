@@ -466,9 +466,7 @@ namespace DetectDeviceType
 		{
 			string message = "Your device does not appear to be connected.\nConnect your device to your PC using ActiveSync,\nwait until it is connected, then click the\n\"Detect Device Type\" button.";
 			string title = "Device Not Connected";
-			MessageBoxButtons buttons = MessageBoxButtons.OK;
-			DialogResult dr = MessageBox.Show(message,title, buttons);
-			return dr;
+			return MessageBox.Show(message, title, MessageBoxButtons.OK);
 		}
 
 		private void detectDevicetypeButton_Click(object sender, System.EventArgs e)
